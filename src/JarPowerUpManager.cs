@@ -1,0 +1,44 @@
+using UnityEngine;
+
+/// <summary>
+/// Forwards vitality jar collection to the JarVitality child.
+/// </summary>
+public class JarPowerUpManager : MonoBehaviour 
+{
+	private static JarPowerUpManager _instance;
+	
+	public static JarPowerUpManager Instance 
+	{
+		get 
+		{
+			if (_instance == null) 
+			{
+				_instance = GameObject.Find ("JarPowerUpManager").GetComponent<JarPowerUpManager> ();
+			}
+			return _instance;
+		}
+	}
+
+	[SerializeField]
+	private JarVitality vitality;
+	// Use this for initialization
+	void Start () 
+	{
+		vitality = GetComponentInChildren<JarVitality>();
+	}
+
+	void OnEnable()
+	{
+		Jar.evVitalityJarCOllected += HandleevVitalityJarCOllected;
+	}
+	
+	void OnDisable()
+	{
+		Jar.evVitalityJarCOllected -= HandleevVitalityJarCOllected;
+	}
+	
+	void HandleevVitalityJarCOllected (Jar jar)
+	{
+		vitality.ActivateJarPowerUp();
+	}
+}

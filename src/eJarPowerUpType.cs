@@ -1,0 +1,8 @@
+/*
+ * The power-up types a jar can carry; Vitality is the only one.
+ */
+using UnityEngine;
+
+public enum eJarPowerUpType {
+	Vitality 
+}
