@@ -114,7 +114,7 @@ public class GameManager : MonoBehaviour
         dayCount = ScoreManager.Day;
 
         string today = DateTime.Now.Date.ToString();
-       
+        lastDayPlayedRecorded = RateMeManager.GetLastDayPlayed();
 
         // When the stored day differs from today, the day is saved through RateMeManager and one
         // more usage is counted.
@@ -164,11 +164,11 @@ public class GameManager : MonoBehaviour
     public void SetCurrentScore(float score)
     {
         // Scores are signed: positive is the right side, negative the left. With currentScore 10,
-        // −12.5 sets 12.5 and LeftSide; a later 11 changes neither.
+        // −12.5 sets 12.5 and Left; a later 11 changes neither.
         if (Mathf.Abs(score) > currentScore)
         {
             currentScore = Mathf.Abs(score);
-            scoreDirection = ((score > 0) ? PlayerDirection.RightSide : PlayerDirection.LeftSide);
+            scoreDirection = ((score > 0) ? PlayerDirection.Right : PlayerDirection.Left);
         }
 
         // Saves when the magnitude beats either side's record, passing the direction of this run's

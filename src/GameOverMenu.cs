@@ -38,7 +38,7 @@ public class GameOverMenu : MonoBehaviour
         scoreValue = GameManager.Instance.GetCurrentScore();
         scoreDirection = GameManager.Instance.GetScoreDirection();
 
-        score.text = (string)((scoreDirection == PlayerDirection.LeftSide) ? "West" : "East") + " 0.00 m";
+        score.text = (string)((scoreDirection == PlayerDirection.Left) ? "West" : "East") + " 0.00 m";
 
         ScoreManager.SaveScore(scoreDirection, Player.Instance.GetCurrentLife());
         // A distance equal to the high score still counts as a record and is reported.
@@ -73,7 +73,7 @@ public class GameOverMenu : MonoBehaviour
         int i = 1;
         while (i <= scoreValue)
         {
-            score.text = ((scoreDirection == PlayerDirection.LeftSide) ? "West " : "East ") + (i / 100.0f).ToString("0.00") + " m";
+            score.text = ((scoreDirection == PlayerDirection.Left) ? "West " : "East ") + (i / 100.0f).ToString("0.00") + " m";
             yield return new WaitForSeconds(tick);
             i = LevelCompleteMenu.TickByDigitsPlace(i, (int)scoreValue);
         }
