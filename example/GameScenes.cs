@@ -116,9 +116,9 @@ public static partial class Scenes
         Add<TouchInput>(Obj("TouchInput"));
     }
 
-    static HillsGenerator Terrain(float height)
+    static HillsGenerator Terrain(float height, float width)
     {
-        return Add<HillsGenerator>(Obj("HillsGenerator"), "mat", new Material("Ground"), "TERRAIN_WIDTH", 640f,
+        return Add<HillsGenerator>(Obj("HillsGenerator"), "mat", new Material("Ground"), "TERRAIN_WIDTH", width,
             "TERRAIN_HEIGHT", height, "HILLCOUNT", 2, "RESOLUTION", 64);
     }
 
@@ -161,7 +161,7 @@ public static partial class Scenes
         Collectible telescopiumItem = Add<Collectible>(collectible, "collectList", ListOf(new CollectibleObject
         { name = "Telescopium", sprite = Blank("Telescopium"), x = 150f, type = eCollectibleType.Item, description = "An eye that finds what is hidden." }));
 
-        Terrain(0.2f);
+        Terrain(0.2f, 1000f);
         Transform jars = Obj("Tutorial Jars").transform;
         Transform lifebarTransform = lifebar[0].transform;
         System.Func<string, float, bool, string, Jar> jar = (n, x, empty, label) => MakeJar(n, jars, x, eJarSize.Small, empty, lifebarTransform, 0, label);
@@ -255,7 +255,7 @@ public static partial class Scenes
             Item("Cancer", eCollectibleType.PowerUp, -90f, "Restore some water."),
             Item("Sagittarius", eCollectibleType.PowerUp, 100f, "Turn round at once.")));
 
-        Terrain(1f);
+        Terrain(1f, 640f);
 
         Transform pool = Obj("JarPoolManager").transform;
         int[] counts = { 12, 8, 8, 4 };

@@ -537,7 +537,7 @@ public class Player : MonoBehaviour
 		// The sprite is mirrored by flipping the x scale, which also mirrors child objects.
 		transform.localScale = new Vector3((_direction == PlayerDirection.Right)? 1f : -1f,1,1);
 		ReportDistance();
-		evChangeDirection();
+		if(evChangeDirection != null) evChangeDirection();
 	}
 	
 	public bool IsInMidAir()

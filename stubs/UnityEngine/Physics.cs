@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: plain 2D physics. Bodies fall, rest on edge colliders (the terrain),
+// Stand-in for the Unity engine: plain 2D physics. Bodies fall, rest (with friction) on edge colliders (the terrain),
 // push out of other colliders, and overlapping colliders send the collision and trigger messages.
 // Colliders on the GUIButton layer only answer raycasts, as if the layer matrix left them out.
 using System;
@@ -198,7 +198,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
-        const float Skin = 0.02f, SnapDown = 0.3f;
+        const float Skin = 0.02f, SnapDown = 0.3f, Friction = 0.4f;
         static readonly int guiLayer = LayerMask.NameToLayer("GUIButton");
 
         // Pairs touching in the last step: collider of the first object, other collider, trigger or not.
@@ -254,6 +254,8 @@ namespace UnityEngine
                         if (!sinks && !glides) continue;
                         Move(body, new Vector2(0, y - min.y));
                         if (body.velocity.y < 0) body.velocity = new Vector2(body.velocity.x, 0);
+                        float slow = Math.Min(Math.Abs(body.velocity.x), Friction * Math.Abs(gravity.y * body.gravityScale) * dt);
+                        body.velocity = new Vector2(body.velocity.x - Math.Sign(body.velocity.x) * slow, body.velocity.y);
                         now[Tuple.Create(c, (Collider2D)e)] = false;
                     }
             }

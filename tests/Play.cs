@@ -1,0 +1,109 @@
+// Test helpers: start the game on a prefs file of the test's own, run until something shows, and
+// read what the stand-ins printed. The engine is static, so the tests run one at a time.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Play : IDisposable
+{
+    readonly TextWriter console = Console.Out;
+    readonly StringWriter printed = new StringWriter();
+    protected readonly string prefs = Path.GetTempFileName();
+
+    protected Play() { Console.SetOut(printed); }
+
+    /// <summary>Writes the given prefs (key, value pairs), then boots to the menu.</summary>
+    protected void Start(params object[] keysAndValues)
+    {
+        PlayerPrefs.UseFile(prefs);
+        PlayerPrefs.DeleteAll();
+        for (int i = 0; i < keysAndValues.Length; i += 2)
+        {
+            string key = (string)keysAndValues[i];
+            object v = keysAndValues[i + 1];
+            if (v is int n) PlayerPrefs.SetInt(key, n);
+            else if (v is float f) PlayerPrefs.SetFloat(key, f);
+            else PlayerPrefs.SetString(key, (string)v);
+        }
+        Host.Boot(prefs);
+    }
+
+    /// <summary>Boots at the given day and clicks Start, into the level that day leads to.</summary>
+    protected void StartDay(int day, params object[] more)
+    {
+        Start(new object[] { "Days Survived", day }.Concat(more).ToArray());
+        Click("Start");
+        Until(() => Application.loadedLevelName == (day > 0 ? "GameScene" : "TutorialScene") && Time.timeSinceLevelLoad > 0.5f, 5);
+    }
+
+    protected static void Click(string name) { Assert.True(Host.Click(name), "no visible button " + name + "\n" + Host.Show()); }
+
+    protected static bool Until(Func<bool> condition, float seconds)
+    {
+        for (int i = (int)(seconds * 60); i > 0 && !condition(); i--) EngineHost.Frame();
+        return condition();
+    }
+
+    protected static void Must(Func<bool> condition, float seconds, string what)
+    {
+        Assert.True(Until(condition, seconds), what + " did not happen\n" + Host.Show());
+    }
+
+    protected static Player Hero { get { return Host.Player(); } }
+    protected static float X { get { return Hero.transform.position.x; } }
+    protected static bool Shows(string text) { return Host.Texts().Contains(text); }
+    protected static bool ShowsLike(string start) { return Host.Texts().Any(t => t.StartsWith(start)); }
+    protected string Printed { get { return printed.ToString(); } }
+
+    protected static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        int errors = EngineHost.ExceptionCount;
+        PlayerPrefs.UseFile(null);
+        File.Delete(prefs);
+        Assert.True(errors == 0, "the engine counted " + errors + " exceptions:\n" + printed);
+    }
+}
+
+/// <summary>Plays as a player would: runs into full jars, jumps an empty jar only when something it
+/// wants lies beyond it, and otherwise lets the jar turn it round.</summary>
+public static class Bot
+{
+    public static bool Run(Func<float[]> targets, Func<bool> done, float seconds)
+    {
+        for (int i = (int)(seconds * 60); i > 0; i--)
+        {
+            if (done()) return true;
+            Player p = Host.Player();
+            float x = p.transform.position.x, dir = p._direction == PlayerDirection.Right ? 1 : -1;
+            Jar next = UnityEngine.Object.FindObjectsOfType<Jar>().Where(j => (j.transform.position.x - x) * dir > 0)
+                .OrderBy(j => Math.Abs(j.transform.position.x - x)).FirstOrDefault();
+            if (next != null && next.isEmpty && !p.IsInMidAir() && !p.stoppedRunning)
+            {
+                float d = Math.Abs(next.transform.position.x - x), height = next.GetComponent<BoxCollider2D>().size.y;
+                bool wanted = targets().Any(t => (t - next.transform.position.x) * dir > 0);
+                if (wanted && height < 2.5f && d < 2.5f) { Host.Tap(); continue; }
+                if (wanted && height >= 2.5f && d < 4.2f) { Host.Hold(0.4f); continue; }
+            }
+            EngineHost.Frame();
+        }
+        return done();
+    }
+
+    /// <summary>Full jars, and the house once every jar is home.</summary>
+    public static float[] Jars()
+    {
+        var xs = UnityEngine.Object.FindObjectsOfType<Jar>().Where(j => !j.isEmpty).Select(j => j.transform.position.x).ToList();
+        if (GameManager.Instance.remainingJars <= 0) xs.Add(GameObject.FindGameObjectWithTag("House").transform.position.x);
+        return xs.ToArray();
+    }
+}
