@@ -74,8 +74,8 @@ public abstract class Play : IDisposable
     }
 }
 
-/// <summary>Plays as a player would: runs into full jars, jumps an empty jar only when something it
-/// wants lies beyond it, and otherwise lets the jar turn it round.</summary>
+/// <summary>Plays as a player would: makes for what it wants, jumps any jar or collectible in the
+/// way of it (holding for tall ones, earlier when faster), and lets what it wants turn it round.</summary>
 public static class Bot
 {
     public static bool Run(Func<float[]> targets, Func<bool> done, float seconds)
@@ -85,14 +85,19 @@ public static class Bot
             if (done()) return true;
             Player p = Host.Player();
             float x = p.transform.position.x, dir = p._direction == PlayerDirection.Right ? 1 : -1;
-            Jar next = UnityEngine.Object.FindObjectsOfType<Jar>().Where(j => (j.transform.position.x - x) * dir > 0)
-                .OrderBy(j => Math.Abs(j.transform.position.x - x)).FirstOrDefault();
-            if (next != null && next.isEmpty && !p.IsInMidAir() && !p.stoppedRunning)
+            float k = Math.Max(1f, Math.Abs(p.rigidbody2D.velocity.x) / 6f);
+            var obstacles = UnityEngine.Object.FindObjectsOfType<Jar>()
+                .Select(j => Tuple.Create(j.transform.position.x, j.GetComponent<BoxCollider2D>().size.y)).ToList();
+            Collectible c = UnityEngine.Object.FindObjectOfType<Collectible>();
+            if (c != null && c.activeObject != null && c.isInitialized) obstacles.Add(Tuple.Create(c.transform.position.x, 1.5f));
+            var next = obstacles.Where(o => (o.Item1 - x) * dir > 0).OrderBy(o => Math.Abs(o.Item1 - x)).FirstOrDefault();
+            if (next != null && !p.IsInMidAir() && !p.stoppedRunning)
             {
-                float d = Math.Abs(next.transform.position.x - x), height = next.GetComponent<BoxCollider2D>().size.y;
-                bool wanted = targets().Any(t => (t - next.transform.position.x) * dir > 0);
-                if (wanted && height < 2.5f && d < 2.5f) { Host.Tap(); continue; }
-                if (wanted && height >= 2.5f && d < 4.2f) { Host.Hold(0.4f); continue; }
+                float d = Math.Abs(next.Item1 - x);
+                float[] want = targets();
+                bool wanted = want.Any(t => Math.Abs(t - next.Item1) < 0.6f), beyond = want.Any(t => (t - next.Item1) * dir > 0.6f);
+                if (!wanted && beyond && next.Item2 < 1.55f && d < 2.6f * k) { Host.Tap(); continue; }
+                if (!wanted && beyond && next.Item2 >= 1.55f && d < 4f * k) { Host.Hold(0.4f); continue; }
             }
             EngineHost.Frame();
         }
@@ -103,7 +108,17 @@ public static class Bot
     public static float[] Jars()
     {
         var xs = UnityEngine.Object.FindObjectsOfType<Jar>().Where(j => !j.isEmpty).Select(j => j.transform.position.x).ToList();
+        xs.AddRange(JarPoolManagerJars());
         if (GameManager.Instance.remainingJars <= 0) xs.Add(GameObject.FindGameObjectWithTag("House").transform.position.x);
         return xs.ToArray();
     }
+
+    static float[] JarPoolManagerJars()
+    {
+        GameObject pool = GameObject.Find("JarPoolManager");
+        if (pool == null) return new float[0];
+        return pool.GetComponent<JarPoolManager>().jars.Where(j => !j.isEmpty && j.jar == null).Select(j => j.horizontalPosition).ToArray();
+    }
+
+    public static float[] To(float x) { return new[] { x }; }
 }
