@@ -120,5 +120,5 @@ public static class Bot
         return pool.GetComponent<JarPoolManager>().jars.Where(j => !j.isEmpty && j.jar == null).Select(j => j.horizontalPosition).ToArray();
     }
 
-    public static float[] To(float x) { return new[] { x }; }
+    public static Func<float[]> To(float x) { return () => new[] { x }; }
 }
