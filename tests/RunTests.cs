@@ -15,13 +15,13 @@ public class RunTests : Play
         StartDay(2);
         Transform bg1 = GameObject.Find("Background 1").transform, bg2 = GameObject.Find("Background 2").transform;
         float x0 = X, tiles = bg1.position.x + bg2.position.x;
-        Host.Wait(1f);
-        Assert.True(Mathf.Abs(X - x0) > 4f);
+        Host.Wait(0.5f);
+        Assert.True(Mathf.Abs(X - x0) > 2.5f);
         Assert.Equal(X, Camera.main.transform.position.x, 2);
         Assert.True(ShowsLike(X > 0 ? "East" : "West"));
         Assert.Contains(Host.Texts(), t => t.EndsWith(" m") && Mathf.Abs(float.Parse(t.Split(' ')[0]) - Mathf.Abs(X)) < 1f);
-        Assert.Equal(100f - 5f * (int)(Mathf.Abs(X - x0) / 5f), Hero.GetCurrentLife());
-        Host.Wait(2.5f);
+        Assert.Equal(100f - 5f * (int)(Mathf.Abs(X) / 5f), Hero.GetCurrentLife());
+        Host.Wait(3f);
         Assert.False(Shows("Day 2"));
         Assert.True(Bot.Run(Bot.Jars, () => tiles != bg1.position.x + bg2.position.x, 30), Host.Show());
         Assert.Equal(30.7f, Mathf.Abs(bg1.position.x - bg2.position.x), 1);

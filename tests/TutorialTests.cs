@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +18,7 @@ public class TutorialTests : Play
         Assert.True(Bot.Run(Bot.Jars, () => Shows("RUN AND FIND MORE JARS"), 60), Host.Show());
         Assert.True(Bot.Run(Bot.Jars, () => Shows("COLLECT REMAINING JARS"), 60), Host.Show());
         Assert.True(Bot.Run(Bot.Jars, () => Shows("GO HOME"), 60), Host.Show());
-        Assert.True(Bot.Run(Bot.Jars, () => Shows("Telescopium Unlocked!"), 60), Host.Show());
+        Assert.True(Bot.Run(() => Bot.Jars().Append(150f).ToArray(), () => Shows("Telescopium Unlocked!"), 60), Host.Show());
         Host.Tap();
         Must(() => Shows("Tutorial Completed."), 5, "the tutorial's end");
         Assert.Equal(1, ScoreManager.Day);

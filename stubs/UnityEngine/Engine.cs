@@ -96,6 +96,7 @@ namespace UnityEngine
             Engine.asyncLoads.Clear();
             Engine.pendingLoad = -1;
             Time.timeScale = 1f;
+            Time.time = Engine.realTime = 0f;
             Engine.exceptions = 0;
             Random.InitState(1);
             Engine.Load(Engine.SceneIndex(scene), true);
