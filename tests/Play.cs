@@ -37,7 +37,7 @@ public abstract class Play : IDisposable
     {
         Start(new object[] { "Days Survived", day }.Concat(more).ToArray());
         Click("Start");
-        Until(() => Application.loadedLevelName == (day > 0 ? "GameScene" : "TutorialScene") && Time.timeSinceLevelLoad > 0.5f, 5);
+        Loads(day > 0 ? "GameScene" : "TutorialScene");
     }
 
     protected static void Click(string name) { Assert.True(Host.Click(name), "no visible button " + name + "\n" + Host.Show()); }
@@ -51,6 +51,19 @@ public abstract class Play : IDisposable
     protected static void Must(Func<bool> condition, float seconds, string what)
     {
         Assert.True(Until(condition, seconds), what + " did not happen\n" + Host.Show());
+    }
+
+    /// <summary>Waits for the scene to load anew, then half a second more.</summary>
+    protected static void Loads(string scene)
+    {
+        Must(() => Application.loadedLevelName == scene && Time.timeSinceLevelLoad < 0.05f, 5, "loading " + scene);
+        Host.Wait(0.5f);
+    }
+
+    /// <summary>Taps through any rewards until the condition holds.</summary>
+    protected static void TapThrough(Func<bool> condition, string what)
+    {
+        Must(() => { if (!Until(condition, 0.5f)) Host.Tap(); return condition(); }, 10, what);
     }
 
     protected static Player Hero { get { return Host.Player(); } }

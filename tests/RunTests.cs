@@ -119,6 +119,9 @@ public class RunTests : Play
         Assert.True(near >= 2);
         Click("Pisces");
         Assert.Equal(6 - near, GameManager.Instance.remainingJars);
+        PlayerDirection dir = Hero._direction;
+        Click("Sagittarius");
+        Assert.NotEqual(dir, Hero._direction);
         Assert.Contains("Taurus", names);
         Assert.DoesNotContain("Virgo", names);
         Click("Taurus");
@@ -129,9 +132,6 @@ public class RunTests : Play
         Assert.True(GameObject.Find("Taurus").GetComponent<PowerUpTaurus>().onCoolDown);
         Click("Taurus");
         Assert.Equal(1f, Hero.speedFactor);
-        PlayerDirection dir = Hero._direction;
-        Click("Sagittarius");
-        Assert.NotEqual(dir, Hero._direction);
         float life = Hero.GetCurrentLife();
         Click("Cancer");
         Assert.Equal(System.Math.Min(100f, life + 40f), Hero.GetCurrentLife());

@@ -23,6 +23,6 @@ public class TutorialTests : Play
         Must(() => Shows("Tutorial Completed."), 5, "the tutorial's end");
         Assert.Equal(1, ScoreManager.Day);
         Click("Level Complete Next");
-        Must(() => Application.loadedLevelName == "GameScene", 5, "the game");
+        Loads("GameScene");
     }
 }

@@ -396,6 +396,8 @@ namespace UnityEngine
             return true;
         }
 
+        static bool Running(MonoBehaviour m) { return m.started && !m.destroyed && m.enabled && m.gameObject.activeInHierarchy; }
+
         internal static void Frame()
         {
             frame++;
@@ -408,8 +410,9 @@ namespace UnityEngine
             List<MonoBehaviour> live = scripts.ToList();
             foreach (MonoBehaviour m in live)
                 if (!m.started && !m.destroyed && m.enabled && m.gameObject.activeInHierarchy) { m.started = true; Send(m, "Start"); }
-            foreach (MonoBehaviour m in live)
-                if (m.started && !m.destroyed && m.enabled && m.gameObject.activeInHierarchy) Send(m, "Update");
+            // What turns on during the updates waits for the next frame's.
+            foreach (MonoBehaviour m in live.Where(Running).ToList())
+                if (Running(m)) Send(m, "Update");
 
             foreach (Coroutine c in coroutines.ToList()) if (Ready(c)) Step(c);
 

@@ -1,0 +1,38 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class ServiceTests : Play
+{
+    [Fact]
+    public void AnAchievementIsReportedOnceToTheSignInService()
+    {
+        StartDay(1, "Gemini", "Unlocked");
+        Must(() => GameManager.Instance.gameOver, 60, "the water running out");
+        TapThrough(() => Shows("Day 1 Failed."), "the game-over window");
+        Click("Game Over Reset");
+        Loads("GameScene");
+        Must(() => GameManager.Instance.gameOver, 60, "the water running out");
+        TapThrough(() => Shows("Day 1 Failed."), "the game-over window");
+        Assert.Single(Regex.Matches(Printed, "TWIN_ANGELS unlocked"));
+    }
+
+    [Fact]
+    public void BannerHidesAndShowsWithThePauseAndTheEndsAndTheInterstitialReloads()
+    {
+        StartDay(1);
+        Assert.Contains("[Ads] banner loaded", Printed);
+        Assert.EndsWith("[Ads] banner hidden", Printed.Trim());
+        Click("Pause");
+        Assert.EndsWith("[Ads] banner shown", Printed.Trim());
+        Click("Resume");
+        Assert.EndsWith("[Ads] banner hidden", Printed.Trim());
+        Must(() => GameManager.Instance.gameOver, 60, "the water running out");
+        TapThrough(() => Printed.Contains("interstitial shown"), "the interstitial");
+        int shown = Printed.LastIndexOf("interstitial shown");
+        Assert.Contains("[Ads] interstitial closed", Printed.Substring(shown));
+        Assert.Contains("[Ads] interstitial loaded", Printed.Substring(shown));
+        Assert.Contains("[Ads] banner shown", Printed.Substring(shown));
+    }
+}
