@@ -25,4 +25,14 @@ public class TutorialTests : Play
         Click("Level Complete Next");
         Loads("GameScene");
     }
+
+    [Fact]
+    public void SkipSavesDayOneAndGoesToTheGame()
+    {
+        StartDay(0);
+        Click("Skip");
+        Loads("GameScene");
+        Assert.Equal(1, ScoreManager.Day);
+        Assert.True(ShowsLike("Day 1"));
+    }
 }
