@@ -47,8 +47,9 @@ public class ItemFinder : MonoBehaviour
 		resetTextScale = distanceText.transform.localScale;
 		resetTextPos = distanceText.transform.localPosition;
 		gridLine.SetActive(false);
-		// Throws here if no object carries the "Collectible" tag.
-		collectible = GameObject.FindGameObjectWithTag("Collectible").GetComponentInChildren<Collectible>();
+		// Stays null, and Update idle, once the collectible has hidden itself with nothing left to find.
+		GameObject found = GameObject.FindGameObjectWithTag("Collectible");
+		collectible = (found == null) ? null : found.GetComponentInChildren<Collectible>();
 	}
 	
 	// Update is called once per frame
@@ -165,7 +166,7 @@ public class ItemFinder : MonoBehaviour
 	
 	void HandleButtonClicked (string name)
 	{
-		if(name != "itemfinder")
+		if(name != "itemfinder" || null == collectible)
 			return;
 		
 		StopCoroutine("DynamicTextRoutine");

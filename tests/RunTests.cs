@@ -194,4 +194,16 @@ public class RunTests : Play
         Assert.Equal("15.00 m", right.GetComponentInChildren<TextMesh>().text);
         Assert.Equal("8.00 m", left.GetComponentInChildren<TextMesh>().text);
     }
+
+    [Fact]
+    public void WithEverythingCollectedNothingStandsOnTheGroundAndTheFinderRests()
+    {
+        StartDay(2, "Medium Jar", "Unlocked", "Large Jar", "Unlocked", "Vitality Jar", "Unlocked", "Taurus", "Unlocked", "Pisces", "Unlocked",
+            "Virgo", "Unlocked", "Capricorn", "Unlocked", "Cancer", "Unlocked", "Sagittarius", "Unlocked");
+        Host.Wait(1);
+        Assert.Null(GameObject.FindGameObjectWithTag("Collectible"));
+        Click("itemfinder");
+        Host.Wait(0.5f);
+        Assert.False(ShowsLike("Go "));
+    }
 }
