@@ -85,7 +85,6 @@ namespace UnityEngine
 
         /// <summary>Exceptions thrown by scripts (and errors the engine reports), as Unity's console counts them.</summary>
         public static int ExceptionCount { get { return Engine.exceptions; } }
-        public static int FrameCount { get { return Engine.frame; } }
 
         public static void RegisterScene(int index, string name, Action build) { Engine.scenes[index] = Tuple.Create(name, build); }
 
