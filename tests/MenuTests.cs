@@ -5,8 +5,6 @@ using Xunit;
 
 public class MenuTests : Play
 {
-    static bool Visible(string button) { return Host.VisibleButtons().Any(b => b.buttonName == button); }
-
     [Fact]
     public void MenuShowsTheDayTheBestDistanceAndOnlyUnlockedPowerUps()
     {

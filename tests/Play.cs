@@ -66,6 +66,11 @@ public abstract class Play : IDisposable
         Must(() => { if (!Until(condition, 0.5f)) Host.Tap(); return condition(); }, 10, what);
     }
 
+    protected static bool Visible(string button) { return Host.VisibleButtons().Any(b => b.buttonName == button); }
+
+    /// <summary>Lets the water run out: no taps, the player turns at the jars until it is dry.</summary>
+    protected static void RunDry() { Must(() => GameManager.Instance.gameOver, 60, "the water running out"); }
+
     protected static Player Hero { get { return Host.Player(); } }
     protected static float X { get { return Hero.transform.position.x; } }
     protected static bool Shows(string text) { return Host.Texts().Contains(text); }

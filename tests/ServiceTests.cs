@@ -9,11 +9,11 @@ public class ServiceTests : Play
     public void AnAchievementIsReportedOnceToTheSignInService()
     {
         StartDay(1, "Gemini", "Unlocked");
-        Must(() => GameManager.Instance.gameOver, 60, "the water running out");
+        RunDry();
         TapThrough(() => Shows("Day 1 Failed."), "the game-over window");
         Click("Game Over Reset");
         Loads("GameScene");
-        Must(() => GameManager.Instance.gameOver, 60, "the water running out");
+        RunDry();
         TapThrough(() => Shows("Day 1 Failed."), "the game-over window");
         Assert.Single(Regex.Matches(Printed, "TWIN_ANGELS unlocked"));
     }
@@ -28,7 +28,7 @@ public class ServiceTests : Play
         Assert.EndsWith("[Ads] banner shown", Printed.Trim());
         Click("Resume");
         Assert.EndsWith("[Ads] banner hidden", Printed.Trim());
-        Must(() => GameManager.Instance.gameOver, 60, "the water running out");
+        RunDry();
         TapThrough(() => Printed.Contains("interstitial shown"), "the interstitial");
         int shown = Printed.LastIndexOf("interstitial shown");
         Assert.Contains("[Ads] interstitial closed", Printed.Substring(shown));

@@ -6,11 +6,6 @@ using Xunit;
 
 public class WindowTests : Play
 {
-    static bool Visible(string button) { return Host.VisibleButtons().Any(b => b.buttonName == button); }
-
-    /// <summary>Lets the water run out: no taps, the player turns at the jars until it is dry.</summary>
-    static void RunDry() { Must(() => GameManager.Instance.gameOver, 60, "the water running out"); }
-
     [Fact]
     public void PauseStopsTimeAndItsButtonsResumeGoToTheMenuOrReset()
     {

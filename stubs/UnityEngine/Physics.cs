@@ -51,7 +51,13 @@ namespace UnityEngine
 
         // World box of the collider; edges give the box of their points.
         internal abstract void Box(out Vector2 min, out Vector2 max);
-        internal abstract bool Cast(Vector2 origin, Vector2 dir, float distance, out RaycastHit2D hit);
+
+        internal virtual bool Cast(Vector2 o, Vector2 d, float distance, out RaycastHit2D hit)
+        {
+            Vector2 min, max;
+            Box(out min, out max);
+            return CastBox(this, min, max, o, d, distance, out hit);
+        }
 
         internal static bool CastBox(Collider2D c, Vector2 min, Vector2 max, Vector2 o, Vector2 d, float distance, out RaycastHit2D hit)
         {
@@ -90,13 +96,6 @@ namespace UnityEngine
             min = (Vector2)c - half;
             max = (Vector2)c + half;
         }
-
-        internal override bool Cast(Vector2 o, Vector2 d, float distance, out RaycastHit2D hit)
-        {
-            Vector2 min, max;
-            Box(out min, out max);
-            return CastBox(this, min, max, o, d, distance, out hit);
-        }
     }
 
     public sealed class CircleCollider2D : Collider2D
@@ -109,13 +108,6 @@ namespace UnityEngine
             float r = radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));
             min = new Vector2(c.x - r, c.y - r);
             max = new Vector2(c.x + r, c.y + r);
-        }
-
-        internal override bool Cast(Vector2 o, Vector2 d, float distance, out RaycastHit2D hit)
-        {
-            Vector2 min, max;
-            Box(out min, out max);
-            return CastBox(this, min, max, o, d, distance, out hit);
         }
     }
 
