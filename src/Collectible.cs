@@ -205,7 +205,7 @@ public class Collectible : MonoBehaviour {
 	}
 
 	public float GetActiveObjectX() {
-		// Throws while nothing is active, for example after the last pickup.
+		// Callers check activeObject first: it is null once the last collectible is picked up.
 		return activeObject.x;
 	}
 

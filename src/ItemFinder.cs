@@ -55,6 +55,16 @@ public class ItemFinder : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
+		// After the last pickup the collectible has nothing active: rest as Start does, hint gone.
+		if(null != collectible && null == collectible.activeObject)
+		{
+			collectible = null;
+			StopCoroutine("DynamicTextRoutine");
+			distanceText.gameObject.SetActive(false);
+			gridLine.SetActive(false);
+			eyeball.color = colorInactive;
+			sparkles.gameObject.SetActive(false);
+		}
 		if(null == collectible)
 			return;
 		

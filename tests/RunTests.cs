@@ -205,5 +205,17 @@ public class RunTests : Play
         Click("itemfinder");
         Host.Wait(0.5f);
         Assert.False(ShowsLike("Go "));
+
+        StartDay(2, "Large Jar", "Unlocked", "Vitality Jar", "Unlocked", "Taurus", "Unlocked", "Pisces", "Unlocked",
+            "Virgo", "Unlocked", "Capricorn", "Unlocked", "Cancer", "Unlocked", "Sagittarius", "Unlocked");
+        Assert.True(Bot.Run(Bot.To(25f), () => X > 18f, 10), Host.Show());
+        Click("itemfinder");
+        Assert.True(ShowsLike("Go East"));
+        Assert.True(Bot.Run(Bot.To(25f), () => Jar.IsUnlocked("Medium Jar"), 10), Host.Show());
+        Host.Wait(0.1f);
+        Assert.False(ShowsLike("Go "));
+        Click("itemfinder");
+        Host.Wait(3);
+        Assert.False(ShowsLike("Go "));
     }
 }
