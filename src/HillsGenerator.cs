@@ -161,9 +161,8 @@ public class HillsGenerator : MonoBehaviour
 		quad.transform.localScale = new Vector3(1.0f, 1.0f, -1.0f);
 		quad.tag = "Ground";
 		quad.layer = LayerMask.NameToLayer("Ground");
-        // Raised without a null check, so at least one listener must be attached before terrain is
-        // built.
-        evCreateTerrainQuad.Invoke();
+        // Raised only when something listens; the tutorial's Collectible stops listening once picked up.
+        if (evCreateTerrainQuad != null) evCreateTerrainQuad.Invoke();
 		return quad;
 	}
 
@@ -387,8 +386,8 @@ public class HillsGenerator : MonoBehaviour
 		
 		if(false == isFirstTerrain)
 		{
-			// Subscribers are required: the event is raised with no null check.
-			evCreateTerrain();
+			// Raised only when something listens.
+			if (evCreateTerrain != null) evCreateTerrain();
 		}
 	}
 

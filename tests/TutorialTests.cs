@@ -22,6 +22,9 @@ public class TutorialTests : Play
         Host.Tap();
         Must(() => Shows("Tutorial Completed."), 5, "the tutorial's end");
         Assert.Equal(1, ScoreManager.Day);
+        // A player who clears the house runs dry before x 250, where the next stretch is built: put it there.
+        Hero.transform.position = new Vector3(255f, 10f, 0);
+        Must(() => Object.FindObjectsOfType<EdgeCollider2D>().Length > 1 && Field<bool>(Object.FindObjectOfType<HillsGenerator>(), "creatingHillsDone"), 10, "the next stretch");
         Click("Level Complete Next");
         Loads("GameScene");
     }
