@@ -93,6 +93,12 @@ public class GameManager : MonoBehaviour
         GameCenterSingleton.Instance.Initialize();
 
         RateMeManager.AddUsageCount();        
+        // The first launch saves the install date, and with it the start of the reminder gap.
+        if (PlayerPrefs.GetString("Install Date", "") == "")
+        {
+            RateMeManager.SetInstallDate(DateTime.Now.Date.ToString());
+            RateMeManager.SetRateAttemptDate(DateTime.Now.Date.ToString());
+        }
     }
 
     void OnLevelWasLoaded(int level)

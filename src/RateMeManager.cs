@@ -103,6 +103,7 @@ public class RateMeManager : MonoBehaviour
 		else if(name == "Never")
 		{
 			SetRateGame("Never");
+			ExitWindow();
 		}
 	}
 	
@@ -155,8 +156,7 @@ public class RateMeManager : MonoBehaviour
 	
 	public static string GetInstallDate()
 	{
-		// With nothing saved this defaults to today, so days of use stay at 0 until an install
-		// date is saved.
+		// GameManager.Awake saves it at the first launch; with nothing saved this defaults to today.
 		return PlayerPrefs.GetString("Install Date", System.DateTime.Now.Date.ToString());
 	}
 	
@@ -189,7 +189,7 @@ public class RateMeManager : MonoBehaviour
 	
   	public static string GetRateAttemptDate()
 	{
-		// With no earlier attempt this also returns today, so the reminder gap reads 0 days.
+		// Saved with the install date at the first launch; with nothing saved this returns today.
 		return PlayerPrefs.GetString("Rate Attempt Date", System.DateTime.Now.Date.ToString());
 	}
 	
@@ -205,6 +205,7 @@ public class RateMeManager : MonoBehaviour
  
 	public static string GetLastDayPlayed()
 	{
-		return PlayerPrefs.GetString("Last Day Played", System.DateTime.Now.Date.ToString());
+		// Empty when nothing is saved, so a new player's first level load counts as a new day.
+		return PlayerPrefs.GetString("Last Day Played", "");
 	}
 }

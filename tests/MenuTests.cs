@@ -19,8 +19,18 @@ public class MenuTests : Play
     [Fact]
     public void StartGoesThroughTheLoadingScreenIntoTheGameAndCountsANewDayOfUse()
     {
-        Start("Days Survived", 2, "Use", 4, "Last Day Played", DateTime.Now.Date.AddDays(-1).ToString());
-        Assert.Equal(5, RateMeManager.GetUsageCount());
+        string today = DateTime.Now.Date.ToString();
+        Start("Days Survived", 2);
+        Assert.Equal(today, RateMeManager.GetInstallDate());
+        Assert.Equal(today, PlayerPrefs.GetString("Rate Attempt Date", ""));
+        Click("Start");
+        Must(() => Application.loadedLevelName == "LoadingScene", 2, "the loading screen");
+        Assert.Equal(today, PlayerPrefs.GetString("Last Day Played", ""));
+        Assert.Equal(2, RateMeManager.GetUsageCount());
+
+        RateMeManager.SetLastDayPlayed(DateTime.Now.Date.AddDays(-1).ToString());
+        Host.Boot(prefs);
+        Assert.Equal(3, RateMeManager.GetUsageCount());
         GameManager.Instance.gameOver = GameManager.Instance.levelComplete = true;
         Click("Start");
         Must(() => Application.loadedLevelName == "LoadingScene", 2, "the loading screen");
@@ -29,8 +39,8 @@ public class MenuTests : Play
         Must(() => jar.GetFloat("_Fill") > 0.5f, 2, "the jar filling");
         Must(() => Application.loadedLevelName == "GameScene", 3, "the game");
         Assert.False(GameManager.Instance.gameOver || GameManager.Instance.levelComplete);
-        Assert.Equal(6, RateMeManager.GetUsageCount());
-        Assert.Equal(DateTime.Now.Date.ToString(), RateMeManager.GetLastDayPlayed());
+        Assert.Equal(4, RateMeManager.GetUsageCount());
+        Assert.Equal(today, RateMeManager.GetLastDayPlayed());
     }
 
     [Fact]

@@ -76,7 +76,7 @@ public class RulesTests : Play
     {
         string old = DateTime.Now.Date.AddDays(-10).ToString(), recent = DateTime.Now.Date.AddDays(-2).ToString();
         object[] all = { "Install Date", old, "Rate Attempt Date", old, "Use", 10, "Best Distance Right", 400f };
-        object[][] spoilers = { new object[] { "Rate Game 1.0", "Never" }, new object[] { "Use", 3 }, new object[] { "Install Date", recent },
+        object[][] spoilers = { new object[] { "Rate Game 1.0", "Never" }, new object[] { "Use", 2 }, new object[] { "Install Date", recent },
             new object[] { "Rate Attempt Date", recent }, new object[] { "Best Distance Right", 299f }, new object[0] };
         foreach (object[] spoiler in spoilers)
         {

@@ -116,9 +116,15 @@ public class WindowTests : Play
     {
         StartDay(2, Rateable());
         RunDry();
-        Must(() => Visible("Later"), 5, "the rate window");
+        Must(() => Visible("Never"), 5, "the rate window");
         Click("Never");
         Assert.Equal("Never", RateMeManager.GetRateGame());
+        Must(() => Shows("Day 2 Failed."), 5, "the game-over window after Never");
+        Assert.False(Visible("Never"));
+
+        StartDay(2, Rateable());
+        RunDry();
+        Must(() => Visible("Later"), 5, "the rate window");
         Click("Later");
         Assert.Equal(0, RateMeManager.GetDaysAfterLastRateAttempt());
         Must(() => Shows("Day 2 Failed."), 5, "the game-over window");
