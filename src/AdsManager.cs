@@ -12,9 +12,10 @@ public class AdsManager : MonoBehaviour {
 	private string interstitialID = "YOUR_INTERSTITIAL_AD_UNIT_ID";
 	
 	/// <summary>
-	/// Starting at minus the cooldown lets the first interstitial show straight away.
+	/// Starting at minus the cooldown lets the first interstitial show straight away. Static, so the
+	/// cooldown carries over scene loads.
 	/// </summary>
-	private float lastInterstitialDisplayTime = -300f;
+	private static float lastInterstitialDisplayTime = -300f;
 	private float interstitialCoolDown = 300f;
 	
 	void OnEnable() {
@@ -56,6 +57,8 @@ public class AdsManager : MonoBehaviour {
 		RewardsManager.evRewardsComplete -= HandleevRewardsComplete;
 		GUIButton.ButtonReleased -= HandleButtonClicked;
 		interstitial.AdClosed -= HandleAdClosed;
+		// The scene is going, so its banner goes with it.
+		bannerView.Hide();
 	}
 	
 	private void HandleevRewardsComplete() {

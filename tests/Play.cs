@@ -29,6 +29,8 @@ public abstract class Play : IDisposable
             else if (v is float f) PlayerPrefs.SetFloat(key, f);
             else PlayerPrefs.SetString(key, (string)v);
         }
+        // A new launch, so no interstitial has shown yet.
+        typeof(AdsManager).GetField("lastInterstitialDisplayTime", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, -300f);
         Host.Boot(prefs);
     }
 

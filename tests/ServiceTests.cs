@@ -34,5 +34,13 @@ public class ServiceTests : Play
         Assert.Contains("[Ads] interstitial closed", Printed.Substring(shown));
         Assert.Contains("[Ads] interstitial loaded", Printed.Substring(shown));
         Assert.Contains("[Ads] banner shown", Printed.Substring(shown));
+        Click("Game Over Reset");
+        Loads("GameScene");
+        RunDry();
+        TapThrough(() => Visible("Game Over Menu"), "the second game-over window");
+        Assert.Single(Regex.Matches(Printed, "interstitial shown"));
+        Click("Game Over Menu");
+        Loads("MenuScene");
+        Assert.True(Printed.LastIndexOf("banner hidden") > Printed.LastIndexOf("banner shown"));
     }
 }
