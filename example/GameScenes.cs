@@ -23,7 +23,8 @@ public static partial class Scenes
         GameObject g = Obj("Player", null, 0, 4f, 0, "Player");
         g.AddComponent<Rigidbody2D>().fixedAngle = true;
         g.AddComponent<BoxCollider2D>().size = new Vector2(1f, 2f);
-        System.Func<string, SpriteRenderer> look = n => SpriteObj(n, g.transform, 0, 0, 1f, 2f);
+        // The special day's sprites start inactive; ChangeSprite turns on the one it shows.
+        System.Func<string, SpriteRenderer> look = n => SpriteObj(n, g.transform, 0, 0, 1f, 2f, !n.EndsWith(" Special"));
         SpriteRenderer run = look("Run"), runDota = look("Run Special"), stand = look("Stand");
         GameObject throwJar = Obj("ThrowJar", g.transform, 0.71f, 1.48f, -0.16f, null, false);
         throwJar.AddComponent<SpriteRenderer>().sprite = Blank("ThrowJar", 0.6f, 0.8f);

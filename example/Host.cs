@@ -15,6 +15,9 @@ public static class Host
     public static void Boot(string prefsFile)
     {
         Scenes.Register();
+        // The project's Script Execution Order: buttons update first, so that a press on one is
+        // flagged before the player reads the touch.
+        EngineHost.SetExecutionOrder(typeof(GUIButton), -100);
         UnityEngine.Screen.SetResolution(1280, 720, false);
         PlayerPrefs.UseFile(prefsFile);
         EngineHost.Start("MenuScene");

@@ -68,6 +68,23 @@ public class RunTests : Play
     }
 
     [Fact]
+    public void ButtonPressesDoNotJumpButATapDoes()
+    {
+        StartDay(2, "Taurus", "Unlocked");
+        Assert.Null(GameObject.Find("Run Special"));
+        Host.Wait(0.5f);
+        foreach (string button in new[] { "Pause", "Resume", "Taurus", "itemfinder" })
+        {
+            Click(button);
+            Host.Wait(0.5f);
+            Assert.False(Hero.IsInMidAir(), button);
+            Assert.True(Hero.transform.position.y - Ground(X) < 1.5f, button);
+        }
+        Host.Tap();
+        Assert.True(Hero.IsInMidAir());
+    }
+
+    [Fact]
     public void FullJarsGiveWaterAndTurnEmptyJarsOnlyTurnFarJarsKeepTheirState()
     {
         StartDay(2);

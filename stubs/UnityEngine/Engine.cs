@@ -103,6 +103,10 @@ namespace UnityEngine
 
         public static void Frame() { Engine.Frame(); }
 
+        /// <summary>The project's Script Execution Order setting: each frame, scripts of a lower order
+        /// start and update first; the others keep order 0 and run in creation order.</summary>
+        public static void SetExecutionOrder(Type script, int order) { Engine.executionOrder[script] = order; }
+
         public static void SetMouse(Vector3 screenPosition, bool pressed)
         {
             Input.mousePosition = screenPosition;
@@ -129,6 +133,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<AsyncOperation> asyncLoads = new List<AsyncOperation>();
         internal static readonly Dictionary<int, Tuple<string, Action>> scenes = new Dictionary<int, Tuple<string, Action>>();
+        internal static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
         static readonly Dictionary<Tuple<Type, string>, MethodInfo> methods = new Dictionary<Tuple<Type, string>, MethodInfo>();
         static readonly List<GameObject> destroyQueue = new List<GameObject>();
         internal static bool loading;
@@ -406,7 +411,8 @@ namespace UnityEngine
 
             Physics2D.Step(Time.deltaTime);
 
-            List<MonoBehaviour> live = scripts.ToList();
+            int order;
+            List<MonoBehaviour> live = scripts.OrderBy(m => executionOrder.TryGetValue(m.GetType(), out order) ? order : 0).ToList();
             foreach (MonoBehaviour m in live)
                 if (!m.started && !m.destroyed && m.enabled && m.gameObject.activeInHierarchy) { m.started = true; Send(m, "Start"); }
             // What turns on during the updates waits for the next frame's.
