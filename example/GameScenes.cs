@@ -234,7 +234,7 @@ public static partial class Scenes
         gate.isTrigger = true;
         Transform banner = Obj("Checkpoint Texts", checkpoint.transform, 0, 4f).transform;
         Add<Checkpoint>(checkpoint, "checkpointList", ListOf(
-                new CheckpointData { name = "Aquarius West", x = -60f, text = "Where the western water bearers once filled their jars." },
+                new CheckpointData { name = "Aquarius West", x = -65f, text = "Where the western water bearers once filled their jars." },
                 new CheckpointData { name = "The White Aquarius", x = 75f, text = "The white stone carrier still pours for those who walk this far." }),
             "distanceText", Text("Checkpoint Distance", checkpoint.transform, 0, 2.5f, "", true),
             "text", Text("Checkpoint Name", banner, 0, 0.22f), "underline", Text("Checkpoint Underline", banner, 0, -0.418f, "____"),

@@ -84,12 +84,12 @@ public static class Host
         return g == null ? null : g.GetComponent<Player>();
     }
 
-    /// <summary>Every text on an active object whose renderer is on and whose place is on the screen,
-    /// in the order the scene made them.</summary>
+    /// <summary>Every text on an active object whose renderer is on, whose place is on the screen and
+    /// that has not faded out, in the order the scene made them.</summary>
     public static List<string> Texts()
     {
         return UnityEngine.Object.FindObjectsOfType<TextMesh>()
-            .Where(t => t.renderer != null && t.renderer.isVisible && t.text != "").Select(t => t.text).ToList();
+            .Where(t => t.renderer != null && t.renderer.isVisible && t.text != "" && t.color.a > 0).Select(t => t.text).ToList();
     }
 
     public static string Show()

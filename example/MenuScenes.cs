@@ -16,7 +16,7 @@ public static partial class Scenes
     static void Menu()
     {
         GameObject gm = Obj("GameManager", null, 0, 0, 0, "GameManager");
-        SpriteRenderer white = SpriteObj("WhiteScreen", gm.transform, 0, 0, 40, 30);
+        SpriteRenderer white = Fill(SpriteObj("WhiteScreen", gm.transform, 0, 0, 40, 30), "color", new Color(1, 1, 1, 0));
         Add<GameManager>(gm, "whiteScreen", white, "fadeToColor", Color.white, "version", "1.0");
         Audio();
         MainCamera(5f);
@@ -25,7 +25,7 @@ public static partial class Scenes
         GameObject normal = Obj("Main Panel", main);
         Button("Start", normal.transform, 0, -2.5f, 3f, 1.2f);
         Button("Leaderboards", normal.transform, -6f, -4f, 2.5f);
-        Button("Achievements", normal.transform, 6f, -1.5f, 2.5f);
+        Button("Achievements", normal.transform, 5f, -1.5f, 2.5f);
         TextMesh day = Text("Day", normal.transform, 0, 3.8f);
         TextMesh distance = Text("Best Distance", normal.transform, 0, 3f);
         Transform aquaria = SpriteObj("Aquaria", normal.transform, -4f, 0.5f, 2, 3).transform;
@@ -84,6 +84,6 @@ public static partial class Scenes
             "loadingText", letters, "letters", new List<Transform>(), "loadJar", new Material("Loading Jar"),
             "hints", ListOf("Run into full jars to drink their water.", "Jump over empty jars: they only turn you round.",
                 "Bring every jar of the day home before your water runs out.", "Hold the tap to jump higher."),
-            "hintsText", Text("Hint", null, 0, -4.5f), "whiteScreen", SpriteObj("White Screen", null, 0, 0, 30, 20));
+            "hintsText", Text("Hint", null, 0, -4.5f), "whiteScreen", Fill(SpriteObj("White Screen", null, 0, 0, 30, 20), "color", new Color(1, 1, 1, 0)));
     }
 }

@@ -9,6 +9,7 @@ public class MenuTests : Play
     public void MenuShowsTheDayTheBestDistanceAndOnlyUnlockedPowerUps()
     {
         Start("Days Survived", 3, "Best Distance Left", 12.5f, "Best Distance Right", 7f, "Taurus", "Unlocked");
+        Assert.Equal(0f, GameObject.Find("WhiteScreen").GetComponent<SpriteRenderer>().color.a);
         Assert.True(Shows("Day 3"));
         Assert.True(Shows("12.50 m"));
         Assert.NotNull(GameObject.Find("Taurus"));
@@ -49,7 +50,7 @@ public class MenuTests : Play
         Start();
         Click("Options");
         Host.Wait(1);
-        Assert.True(Visible("SFX") && Visible("Credits") && !Visible("Start"));
+        Assert.True(Visible("SFX") && Visible("Credits") && !Visible("Start") && !Visible("Achievements"));
         Click("Credits");
         Host.Wait(1);
         Assert.True(Visible("Hide Credits") && !Visible("SFX"));

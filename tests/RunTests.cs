@@ -194,10 +194,15 @@ public class RunTests : Play
     public void CheckpointBannerShowsItsDistanceAndEnteringShowsItsNameAndStory()
     {
         StartDay(2, "Large Jar", "Unlocked", "Taurus", "Unlocked");
-        Assert.Equal("60 m", GameObject.Find("Checkpoint Distance").GetComponent<TextMesh>().text);
-        Assert.Equal(-60f, GameObject.Find("Checkpoint").transform.position.x);
-        Assert.True(Bot.Run(Bot.To(-60f), () => Shows("Aquarius West"), 40), Host.Show());
+        Assert.Equal("65 m", GameObject.Find("Checkpoint Distance").GetComponent<TextMesh>().text);
+        Assert.Equal(-65f, GameObject.Find("Checkpoint").transform.position.x);
+        Assert.True(Bot.Run(Bot.To(-65f), () => Shows("Aquarius West"), 40), Host.Show());
         Assert.True(ShowsLike("Where the western"));
+
+        int before = Printed.Length;
+        StartDay(8);
+        Assert.False(Shows("Aquarius West"));
+        Assert.DoesNotContain("AQUA_MAN", Printed.Substring(before));
     }
 
     [Fact]
