@@ -220,16 +220,16 @@ public class RunTests : Play
     [Fact]
     public void WithEverythingCollectedNothingStandsOnTheGroundAndTheFinderRests()
     {
-        StartDay(2, "Medium Jar", "Unlocked", "Large Jar", "Unlocked", "Vitality Jar", "Unlocked", "Taurus", "Unlocked", "Pisces", "Unlocked",
-            "Virgo", "Unlocked", "Capricorn", "Unlocked", "Cancer", "Unlocked", "Sagittarius", "Unlocked");
+        object[] allButMedium = { "Large Jar", "Unlocked", "Vitality Jar", "Unlocked", "Taurus", "Unlocked", "Pisces", "Unlocked",
+            "Virgo", "Unlocked", "Capricorn", "Unlocked", "Cancer", "Unlocked", "Sagittarius", "Unlocked" };
+        StartDay(2, allButMedium.Append("Medium Jar").Append("Unlocked").ToArray());
         Host.Wait(1);
         Assert.Null(GameObject.FindGameObjectWithTag("Collectible"));
         Click("itemfinder");
         Host.Wait(0.5f);
         Assert.False(ShowsLike("Go "));
 
-        StartDay(2, "Large Jar", "Unlocked", "Vitality Jar", "Unlocked", "Taurus", "Unlocked", "Pisces", "Unlocked",
-            "Virgo", "Unlocked", "Capricorn", "Unlocked", "Cancer", "Unlocked", "Sagittarius", "Unlocked");
+        StartDay(2, allButMedium);
         Assert.True(Bot.Run(Bot.To(25f), () => X > 18f, 10), Host.Show());
         Click("itemfinder");
         Assert.True(ShowsLike("Go East"));

@@ -411,8 +411,7 @@ namespace UnityEngine
 
             Physics2D.Step(Time.deltaTime);
 
-            int order;
-            List<MonoBehaviour> live = scripts.OrderBy(m => executionOrder.TryGetValue(m.GetType(), out order) ? order : 0).ToList();
+            List<MonoBehaviour> live = scripts.OrderBy(m => executionOrder.GetValueOrDefault(m.GetType())).ToList();
             foreach (MonoBehaviour m in live)
                 if (!m.started && !m.destroyed && m.enabled && m.gameObject.activeInHierarchy) { m.started = true; Send(m, "Start"); }
             // What turns on during the updates waits for the next frame's.
