@@ -304,10 +304,8 @@ public class AchievementManager : MonoBehaviour {
 
 	private void HandleevJarPowerUpActivated (eJarPowerUpType type)
 	{
-		// Runs before the flag is set, so the first activation reads the flag as false; it passes
-		// only if a later activation arrives before any deactivation.
-		CheckAchievement13();
 		vitalityActive = true;
+		CheckAchievement13();
 	}
 	
 	private void HandleevCheckpointReached(string name) {

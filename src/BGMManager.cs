@@ -39,10 +39,10 @@ public class BGMManager : MonoBehaviour {
 		string str = value ? "ON" : "OFF";
 		PlayerPrefs.SetString("BGM", str);
 		// Turning off a playing source mutes it instead of stopping it, so turning on resumes
-		// without restarting.
+		// without restarting; a stopped source stays stopped when turned off.
 		if (source.isPlaying) {
 			source.volume = value ? 1 : 0;
-		} else {
+		} else if (value) {
 			source.volume = 1;
 			source.Play();
 		}

@@ -40,7 +40,7 @@ public class GameOverMenu : MonoBehaviour
 
         score.text = (string)((scoreDirection == PlayerDirection.Left) ? "West" : "East") + " 0.00 m";
 
-        ScoreManager.SaveScore(scoreDirection, Player.Instance.GetCurrentLife());
+        ScoreManager.SaveScore(scoreDirection, scoreValue);
         // A distance equal to the high score still counts as a record and is reported.
         if (scoreValue < ScoreManager.HighScore)
             newRecord.gameObject.SetActive(false);

@@ -200,9 +200,10 @@ public class JarPoolManager : MonoBehaviour
 				data.hidden = false;
 				Vector3 pos = new Vector3(data.horizontalPosition,100f,0f);
 				pos.y = HillsGenerator.GetHeightAtPoint(pos);
-				// A null return makes the next line throw.
+				// Stays null when the pool has no free jar of that size, as at load.
 				data.jar = ActivateJar(data.size, data.isEmpty, pos);
-				data.jar.waterball.StopParticles();
+				if(null != data.jar)
+					data.jar.waterball.StopParticles();
 			}
 		}	
 	}

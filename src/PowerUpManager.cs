@@ -178,8 +178,9 @@ public class PowerUpManager : MonoBehaviour
 	public static void Lock(string powerup_name)
 	{
 		PlayerPrefs.SetString(powerup_name, "Locked");
-		// Find only sees active objects, so this throws when the button is already hidden or
-		// missing.
-		GameObject.Find("Button_" + powerup_name).SetActive(false);
+		// Find only sees active objects, so a button already hidden or missing is left alone.
+		GameObject button = GameObject.Find("Button_" + powerup_name);
+		if(button != null)
+			button.SetActive(false);
 	}
 }

@@ -63,7 +63,7 @@ public class RewardsManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Rewards are never removed from the list, so each call replays all of them.
+	/// Shown rewards are removed from the list, so a later call plays only newer ones.
 	/// </summary>
 	IEnumerator RewardsRoutine()
 	{
@@ -111,6 +111,7 @@ public class RewardsManager : MonoBehaviour
 				yield return new WaitForEndOfFrame();
 			}
 		}
+		rewards.Clear();
 		
 		// Throws if nothing has subscribed to the event.
 		evRewardsComplete();

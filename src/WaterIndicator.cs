@@ -30,8 +30,9 @@ public class WaterIndicator : MonoBehaviour
 		{
 			// With no jars left, the indicator is raised 2.5 units and shows only house arrows.
 			transform.localPosition = oldPos + Vector3.up * 2.5f;
-			// The arrow is shown only while the house sprite is off screen. Arrows already shown
-			// are not hidden here once the house comes into view.
+			// Both arrows are hidden, then the one toward the house is shown while the house sprite
+			// is off screen.
+			left.renderer.enabled = right.renderer.enabled = false;
 			if(Player.Instance.transform.position.x < house.position.x && !houseSprite.renderer.isVisible)
 			{
                	right.renderer.enabled = true;

@@ -79,12 +79,21 @@ public class MenuTests : Play
         Host.Wait(1.5f);
         Assert.DoesNotContain(SFXManager.Instance.sources, s => s.isPlaying);
         Host.Boot(prefs);
-        Assert.False(GameObject.Find("Music").GetComponent<AudioSource>().isPlaying);
+        music = GameObject.Find("Music").GetComponent<AudioSource>();
+        Assert.False(music.isPlaying);
         Assert.Equal("bgmOff", GUIButton.FindButton("BGM").GetComponent<SpriteRenderer>().sprite.name);
         Click("Options");
         Host.Wait(1);
+        Click("Reset");
+        Host.Wait(1);
+        Click("Yes");
+        Host.Wait(1);
+        // The reset wiped the setting back to on, so this press turns the stopped music off.
         Click("BGM");
-        Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().isPlaying);
+        Assert.Equal("OFF", PlayerPrefs.GetString("BGM", ""));
+        Assert.False(music.isPlaying && music.volume > 0f);
+        Click("BGM");
+        Assert.True(music.isPlaying && music.volume > 0f);
     }
 
     [Fact]

@@ -108,6 +108,12 @@ public class RunTests : Play
         Assert.True(Bot.Run(Bot.Jars, () => (gone = pool.jars.FirstOrDefault(j => j.hidden && j.isEmpty)) != null, 20), Host.Show());
         Assert.True(Bot.Run(Bot.Jars, () => gone.jar != null, 20), Host.Show());
         Assert.True(gone.jar.isEmpty);
+
+        // A slot that comes back while its size has no free pooled jar stays without one.
+        Field<System.Collections.Generic.List<Jar>>(pool, "jarPool").Clear();
+        JarData far = pool.jars.First(j => j.hidden);
+        Assert.True(Bot.Run(Bot.Jars, () => !far.hidden, 30), Host.Show());
+        Assert.Null(far.jar);
     }
 
     [Fact]
@@ -125,6 +131,14 @@ public class RunTests : Play
         arrows = Object.FindObjectOfType<WaterIndicator>();
         Assert.True(Bot.Run(Bot.Jars, () => GameManager.Instance.remainingJars == 0, 30), Host.Show());
         Must(() => arrows.right.enabled && arrows.right.sprite.name == "House Arrow", 1, "the house arrow");
+
+        StartDay(1, "Pisces", "Unlocked");
+        arrows = Object.FindObjectOfType<WaterIndicator>();
+        Must(() => arrows.left.enabled && arrows.left.sprite.name == "Water Ahead" && X > -8f && X < -3f && Hero._direction == PlayerDirection.Left && JarPoolManager.Instance.jars.All(j => j.jar != null), 10, "a water arrow with every jar in reach");
+        Click("Pisces");
+        Host.Wait(0.2f);
+        Assert.Equal(0, GameManager.Instance.remainingJars);
+        Assert.False(arrows.left.enabled || arrows.right.enabled);
     }
 
     [Fact]
@@ -172,6 +186,7 @@ public class RunTests : Play
         Host.Wait(0.6f);
         Assert.Equal(2f, Field<float>(Hero, "moveDamage"));
         Assert.Equal(1f, GameObject.FindGameObjectWithTag("LifebarWater").renderer.sharedMaterial.GetColor("_Tint").g);
+        Assert.Contains("VITALITY unlocked", Printed);
     }
 
     [Fact]

@@ -49,12 +49,15 @@ public class WindowTests : Play
     [Fact]
     public void DryPlayerFallsReportsTheDistanceAndShowsTheFailedDay()
     {
-        StartDay(1);
+        StartDay(1, "Cancer", "Unlocked");
         RunDry();
         Assert.True(GameObject.Find("ThrowJar").activeSelf);
         Assert.True(GameObject.Find("Die").activeSelf);
+        Click("Cancer");
         TapThrough(() => Shows("Day 1 Failed."), "the game-over window");
         Assert.Contains("score", Printed);
+        Assert.True(Hero.GetCurrentLife() > 0f);
+        Assert.Equal(GameManager.Instance.GetCurrentScore(), ScoreManager.HighScore);
         Must(() => Host.Texts().Any(t => (t.StartsWith("East ") || t.StartsWith("West ")) && t != "East 0.00 m"), 5, "the tally");
         Click("Game Over Reset");
         Loads("GameScene");
@@ -95,14 +98,18 @@ public class WindowTests : Play
         Assert.DoesNotContain("Rate", Host.VisibleButtons().Select(b => b.buttonName));
 
         StartDay(2, Rateable());
-        RunDry();
+        Assert.True(Bot.Run(Bot.To(25f), () => Jar.IsUnlocked("Medium Jar"), 30), Host.Show());
+        Assert.True(Bot.Run(Bot.To(-1000f), () => GameManager.Instance.gameOver, 60), Host.Show());
         Must(() => Visible("Rate"), 5, "the rate window");
         Click("Rate");
         Assert.Contains("open URL", Printed);
         Host.Background();
         Host.Foreground();
         Assert.True(Visible("Rate") && !PowerUpManager.IsUnlocked("Gemini"));
+        // Rate, then Later without leaving: the queued reward plays once, before the game-over window.
         Click("Rate");
+        Click("Later");
+        TapThrough(() => Shows("Day 2 Failed."), "the game-over window");
         Host.Background();
         Thread.Sleep(30500);
         Host.Foreground();
