@@ -60,8 +60,10 @@ public class HillsGenerator : MonoBehaviour
 		// The first build runs without yielding, so a complete ground exists before the first
 		// Update.
 		oldHeight = CreateHills(HILLCOUNT, stepSize, TERRAIN_HEIGHT, Player.Instance._direction, true);
-		// Both sides point at the same object, so the first build in either direction keeps it
-		// instead of destroying it.
+		// Both sides point at the built object, whichever side it was built on, so the first build
+		// in either direction keeps it instead of destroying it.
+		if(null == rightTerrain)
+			rightTerrain = leftTerrain;
 		leftTerrain = rightTerrain;
 	}
 	
@@ -198,11 +200,14 @@ public class HillsGenerator : MonoBehaviour
 	private bool forcedHillsCreation = false;
 	private System.Collections.IEnumerator CreateHillsRoutineDelay(int hillCount, float stepSize, float startY, PlayerDirection dir, bool isFirstTerrain)
 	{
+		GameObject ahead = (PlayerDirection.Right == dir) ? rightTerrain : leftTerrain;
 		// While this flag is set, running builds stop yielding each frame and finish at once.
 		forcedHillsCreation = true;
 		yield return new WaitForSeconds(1.0f);
 		forcedHillsCreation = false;
-		StartCoroutine(CreateHillsRoutine(hillCount, stepSize, createHillsReturn, dir, isFirstTerrain));
+		// Skipped when a build toward dir has already run in the meantime.
+		if(ahead == ((PlayerDirection.Right == dir) ? rightTerrain : leftTerrain))
+			StartCoroutine(CreateHillsRoutine(hillCount, stepSize, createHillsReturn, dir, isFirstTerrain));
 	}
 	
 	public List<Vector2> tempPoints;
@@ -224,6 +229,9 @@ public class HillsGenerator : MonoBehaviour
 			// destroy the old terrain on the other side
 			if(null != leftTerrain && leftTerrain != rightTerrain)
 			{
+				// Meshes made at runtime outlive their objects, so they are destroyed too.
+				foreach(MeshFilter f in leftTerrain.GetComponentsInChildren<MeshFilter>())
+					Destroy(f.sharedMesh);
 				Destroy(leftTerrain);
 			}
             leftTerrain = rightTerrain;
@@ -255,9 +263,10 @@ public class HillsGenerator : MonoBehaviour
 				for (int j = 0; j < hillSliceCount; j++)
 				{
 					endPoint.x = endPoint.x + stepSize;
-					// The cosine runs one full period per hill: at j = 0 the y is hillStartY -
-					// peakHeight (valley), at the middle slice it reaches hillStartY + peakHeight.
-					endPoint.y = hillStartY - peakHeight * Mathf.Cos(2 * Mathf.PI / hillSliceCount * j);
+					// The cosine runs one full period per hill over the slices' end points, j + 1: it
+					// leaves the valley at hillStartY - peakHeight, reaches hillStartY + peakHeight at
+					// the middle and ends back in the valley.
+					endPoint.y = hillStartY - peakHeight * Mathf.Cos(2 * Mathf.PI / hillSliceCount * (j + 1));
 
 					// Quad points are in world x but the quad is parented to rightTerrain, whose x
 					// is added again by the transform.
@@ -302,6 +311,8 @@ public class HillsGenerator : MonoBehaviour
 			// destroy the old terrain on the other side
 			if(null != rightTerrain && rightTerrain != leftTerrain)
 			{
+				foreach(MeshFilter f in rightTerrain.GetComponentsInChildren<MeshFilter>())
+					Destroy(f.sharedMesh);
 				Destroy(rightTerrain);
 			}
 			
@@ -336,7 +347,7 @@ public class HillsGenerator : MonoBehaviour
 					// Points walk in negative x from 0, and adding TERRAIN_WIDTH moves them into
 					// this stretch's own 0 to width range.
 					endPoint.x = endPoint.x - stepSize;
-					endPoint.y = hillStartY - peakHeight * Mathf.Cos(2 * Mathf.PI / hillSliceCount * j);
+					endPoint.y = hillStartY - peakHeight * Mathf.Cos(2 * Mathf.PI / hillSliceCount * (j + 1));
 					
 					Vector2 xOffset = Vector2.right * leftTerrain.transform.position.x;
 					CreateQuad(new Vector2[] 

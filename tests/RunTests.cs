@@ -37,6 +37,17 @@ public class RunTests : Play
         Click("Taurus");
         Assert.True(Bot.Run(Bot.To(1000f), () => Object.FindObjectsOfType<EdgeCollider2D>().Length > 1, 40), Host.Show());
         Assert.True(Ground(X + 200f) > -10f);
+
+        // A turn while the next stretch is being built: the stretch behind is built once and the
+        // one under the player stays. No runner covers the 340 units in time, so the player is put there.
+        StartDay(1);
+        Must(() => Hero._direction == PlayerDirection.Right, 1, "facing right");
+        Hero.transform.position = new Vector3(170f, 10f, 0);
+        Host.Wait(0.1f);
+        Hero.transform.position = new Vector3(-170f, 10f, 0);
+        Hero.ChangeDirection();
+        Host.Wait(2f);
+        Assert.Contains(Object.FindObjectsOfType<EdgeCollider2D>(), e => e.transform.position.x < X && X < e.transform.position.x + 640f);
     }
 
     [Fact]

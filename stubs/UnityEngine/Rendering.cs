@@ -107,6 +107,7 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         public Mesh mesh;
+        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 
     public sealed class Mesh : Object
