@@ -30,9 +30,10 @@ public class AdsManager : MonoBehaviour {
 
 	void HandleAdClosed (object sender, System.EventArgs e)
 	{
-		// The closed ad is replaced by a fresh one, so the handler moves off the old object and
-		// onto the new one.
+		// The closed ad is destroyed and replaced by a fresh one, so the handler moves off the old
+		// object and onto the new one.
 		interstitial.AdClosed -= HandleAdClosed;
+		interstitial.Destroy();
 		InitInterstitial();
 		interstitial.AdClosed += HandleAdClosed;
 	}
@@ -57,8 +58,10 @@ public class AdsManager : MonoBehaviour {
 		RewardsManager.evRewardsComplete -= HandleevRewardsComplete;
 		GUIButton.ButtonReleased -= HandleButtonClicked;
 		interstitial.AdClosed -= HandleAdClosed;
-		// The scene is going, so its banner goes with it.
+		// The scene is going, so its banner goes with it; OnEnable makes both ads anew.
 		bannerView.Hide();
+		bannerView.Destroy();
+		interstitial.Destroy();
 	}
 	
 	private void HandleevRewardsComplete() {

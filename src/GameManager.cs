@@ -261,7 +261,7 @@ public class GameManager : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        whiteScreen.color = Color.white;
+        whiteScreen.color = fadeToColor;
 
 
         Application.LoadLevel("LoadingScene");

@@ -64,7 +64,7 @@ public abstract class JarPowerUp : MonoBehaviour
 		float startTime = Time.time;
 		float duration = 0.5f;
 		GameObject waterSprite = GameObject.FindGameObjectWithTag("LifebarWater");
-		Color startCol = waterSprite.renderer.sharedMaterial.color;
+		Color startCol = waterSprite.renderer.sharedMaterial.GetColor("_Tint");
 		Color temp = destCol - startCol;
 		while(Time.time - startTime < duration)
 		{
@@ -75,6 +75,7 @@ public abstract class JarPowerUp : MonoBehaviour
 			waterSprite.renderer.sharedMaterial.SetColor("_Tint",temp);
 			yield return new WaitForEndOfFrame();
 		}
+		waterSprite.renderer.sharedMaterial.SetColor("_Tint",destCol);
 	}
 
 	private void OnEnable()

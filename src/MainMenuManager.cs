@@ -640,9 +640,9 @@ public class MainMenuManager : MonoBehaviour
 		{	
 			float ease = Easing.ExpoEaseInOut(Time.time - startTime, 0f, 1f, duration);
 		
-			// Moves the root from y 10 down to 0 while keeping x at -16, back to the options
+			// Moves the root from y 11 down to 0 while keeping x at -16, back to the options
 			// panel.
-			finalPos.y = 10f * (1f - ease);
+			finalPos.y = 11f * (1f - ease);
 			mainObject.transform.position = finalPos;
 		
 			yield return new WaitForEndOfFrame();

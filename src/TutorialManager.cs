@@ -45,6 +45,7 @@ public class TutorialManager:MonoBehaviour
 	[SerializeField] Collectible collectible = null;
 
 	[SerializeField] int collisionTimes = 5;
+	int startCollisionTimes;
 
 	bool onSLowMo = false;
 
@@ -60,6 +61,7 @@ public class TutorialManager:MonoBehaviour
 		Time.timeScale = 1;
 		
 		task = eTutorialTask.TapToJump;
+		startCollisionTimes = collisionTimes;
 		textDynamic.gameObject.SetActive(false);
 		PauseMenu.Instance.Pause();
 		PauseMenu.Instance.Play();
@@ -188,10 +190,10 @@ public class TutorialManager:MonoBehaviour
 			|| ((dir == PlayerDirection.Right) && (tutorial3JarF.transform.position.x < (playerPos.x - 3.0f))))
 			{
 				// A failure only counts while collisions remain; collisionTimes is then reset to
-				// 8, not to its serialized starting value.
+				// its serialized starting value.
 				if(collisionTimes > 0)
 				{
-					collisionTimes = 8;
+					collisionTimes = startCollisionTimes;
 					return true;
 				}
 			}
