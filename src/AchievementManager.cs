@@ -48,10 +48,10 @@ public class AchievementManager : MonoBehaviour {
 	/// </summary>
 	private IEnumerator SlowUpdate() {
 		while (true) {
-			CheckAchievement4();
+			CheckBottomOfTheSea();
 			yield return new WaitForSeconds(1);
 			
-			CheckAchievement14();
+			CheckWorldIsBig();
 			yield return new WaitForSeconds(1);
 		}
 	}
@@ -86,26 +86,26 @@ public class AchievementManager : MonoBehaviour {
 	
 	private void HandleevPowerUpActivated(PowerUp p) {
 		if (p.name == "Virgo") {	// Mid Air
-			CheckAchievement3();
+			CheckMoonGoddess();
 		} else if (p.name == "Pisces") {	// Downpour
 			// Waits before reading the jar count, because Pisces is still collecting when the
 			// activation event fires.
-			StartCoroutine(CheckAchievement5(p));	// needs to wait until pisces finish otherwise it's 0
+			StartCoroutine(CheckDownpour(p));	// needs to wait until pisces finish otherwise it's 0
 		} else if (p.name == "Taurus") {	// Raging Bull
 			taurusActive = true;
 		} else if (p.name == "Cancer") {	// Cancerous
-			StartCoroutine(CheckAchievement10());
+			StartCoroutine(CheckCancerous());
 		} else if (p.name == "Capricorn") {	// Survival of the Fittest
-			StartCoroutine(CheckAchievement11());
+			StartCoroutine(CheckSurvivalOfTheFittest());
 		} else if (p.name == "Sagittarius") {	// Archerer
-			CheckAchievement12();
+			CheckArcherer();
 		} 
 	}
 	
 	private void HandleevPowerUpDeactivated(PowerUp p) {
 		if (p.name == "Taurus") {
 			taurusActive = false;
-			CheckAchievement6();
+			CheckRagingBull();
 			ragingBullCount = 0;
 		} 
 	}
@@ -127,19 +127,19 @@ public class AchievementManager : MonoBehaviour {
 	
 	private void HandleevJumpPeak() {
 		jumpPeak = Player.Instance.transform.position;
-		CheckAchievement1();
+		CheckMultiJump();
 	}
 	
 	private void HandleevJumpEnd() {
 		jumpEnd = Player.Instance.transform.position;
 		jumpEndTime = Time.time;
-		CheckAchievement1();
-		CheckAchievement2();
+		CheckMultiJump();
+		CheckHeightPaddy();
 		// Cleared only after both checks, since they return early when no jump is in progress.
 		jump = false;
 	}
 	
-	private void CheckAchievement1() {
+	private void CheckMultiJump() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(MULTI_JUMP_KEY))
 			return;
 		if (!jump)
@@ -159,7 +159,7 @@ public class AchievementManager : MonoBehaviour {
 	}
 	
 	// only call on end -> assume end last long
-	private void CheckAchievement2() {
+	private void CheckHeightPaddy() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(HEIGHTPADDY_KEY))
 			return;
 		if (!jump)
@@ -171,7 +171,7 @@ public class AchievementManager : MonoBehaviour {
 	}
 	
 	// check this when player activates virgo
-	private void CheckAchievement3() {
+	private void CheckMoonGoddess() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(MOON_GODDESS_KEY))
 			return;
 		// Succeeds only if every other power-up on the map is cooling down; a single ready one
@@ -185,7 +185,7 @@ public class AchievementManager : MonoBehaviour {
 		GameCenterSingleton.Instance.ReportAchievementProgress(MOON_GODDESS_KEY, 100.0f);
 	}
 	
-	private void CheckAchievement4() {
+	private void CheckBottomOfTheSea() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(BOTTOM_OF_THE_SEA_KEY))
 			return;
 		// Before any jar is collected the stored location is the origin, so the distance is
@@ -196,7 +196,7 @@ public class AchievementManager : MonoBehaviour {
 		}
 	}
 	
-	private IEnumerator CheckAchievement5(PowerUp p) {
+	private IEnumerator CheckDownpour(PowerUp p) {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(DOWNPOUR_KEY))
 			yield break;
 		yield return new WaitForSeconds(.5f);
@@ -204,7 +204,7 @@ public class AchievementManager : MonoBehaviour {
 			GameCenterSingleton.Instance.ReportAchievementProgress(DOWNPOUR_KEY, 100.0f);
 	}
 	
-	private void CheckAchievement6() {
+	private void CheckRagingBull() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(RAGING_BULL_KEY))
 			return;
 		// Needs at least seven direction changes during one Taurus run; the count is reset after
@@ -213,7 +213,7 @@ public class AchievementManager : MonoBehaviour {
 			GameCenterSingleton.Instance.ReportAchievementProgress(RAGING_BULL_KEY, 100.0f);
 	}
 	
-	private void CheckAchievement7() {
+	private void CheckFeelAlive() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(FEEL_ALIVE_KEY))
 			return;
 		if (Player.Instance.GetCurrentLife() >= 120.0f) {
@@ -221,7 +221,7 @@ public class AchievementManager : MonoBehaviour {
 		}
 	}
 	
-	private void CheckAchievement8() {
+	private void CheckTwinAngels() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(TWIN_ANGELS_KEY))
 			return;
 		if (PowerUpManager.IsUnlocked("Gemini")) {
@@ -229,7 +229,7 @@ public class AchievementManager : MonoBehaviour {
 		}
 	}
 	
-	private void CheckAchievement9() {
+	private void CheckThatsAGoodRain() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(THATS_A_GOOD_RAIN_KEY))
 			return;
 		if (GameManager.Instance.dayCount == 8) {
@@ -237,7 +237,7 @@ public class AchievementManager : MonoBehaviour {
 		}
 	}
 	
-	private IEnumerator CheckAchievement10() {
+	private IEnumerator CheckCancerous() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(CANCEROUS_KEY))
 			yield break;
 		// Half a second lets the Cancer effect change life before it is read. Capricorn waits the
@@ -248,7 +248,7 @@ public class AchievementManager : MonoBehaviour {
 		}
 	}
 	
-	private IEnumerator CheckAchievement11() {
+	private IEnumerator CheckSurvivalOfTheFittest() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(SURVIVAL_OF_THE_FITTEST_KEY))
 			yield break;
 		yield return new WaitForSeconds(.5f);
@@ -257,7 +257,7 @@ public class AchievementManager : MonoBehaviour {
 		}
 	}
 	
-	private void CheckAchievement12() {
+	private void CheckArcherer() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(ARCHERER_KEY))
 			return;
 		if (Player.Instance.IsInMidAir()) {
@@ -266,14 +266,14 @@ public class AchievementManager : MonoBehaviour {
 	}
 	
 	// should call after vitality is activated
-	private void CheckAchievement13() {
+	private void CheckVitality() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(VITALITY_KEY))
 			return;
 		if (vitalityActive)
 			GameCenterSingleton.Instance.ReportAchievementProgress(VITALITY_KEY, 100.0f);
 	}
 	
-	private void CheckAchievement14() {
+	private void CheckWorldIsBig() {
 		if (GameCenterSingleton.Instance.IsAchievementComplete(WORLD_IS_BIG_KEY))
 			return;
 		// Distance counts in either direction from the origin.
@@ -285,7 +285,7 @@ public class AchievementManager : MonoBehaviour {
 	/// <summary>
 	/// Has no completion check, so reaching these checkpoints reports progress every time.
 	/// </summary>
-	private void CheckAchievement15and16(string name) {
+	private void CheckAquaManAndWhiteAquarius(string name) {
 		if (name == "Aquarius West")
 			GameCenterSingleton.Instance.ReportAchievementProgress(AQUA_MAN_KEY, 100.0f);
 		else if (name == "The White Aquarius")
@@ -293,8 +293,8 @@ public class AchievementManager : MonoBehaviour {
 	}
 
 	private void HandleevRewardsComplete() {
-		CheckAchievement8();
-		CheckAchievement9();
+		CheckTwinAngels();
+		CheckThatsAGoodRain();
 	}
 
 	private void HandleevJarPowerUpDeactivated (eJarPowerUpType type)
@@ -305,10 +305,10 @@ public class AchievementManager : MonoBehaviour {
 	private void HandleevJarPowerUpActivated (eJarPowerUpType type)
 	{
 		vitalityActive = true;
-		CheckAchievement13();
+		CheckVitality();
 	}
 	
 	private void HandleevCheckpointReached(string name) {
-		CheckAchievement15and16(name);
+		CheckAquaManAndWhiteAquarius(name);
 	}
 }
