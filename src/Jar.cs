@@ -21,7 +21,7 @@ public class Jar : MonoBehaviour
 	
 	public delegate void JarEvent(Jar jar);
 	public static event JarEvent evWaterJarCollected;
-	public static event JarEvent evVitalityJarCOllected;
+	public static event JarEvent evVitalityJarCollected;
 	
 	void Start () 
 	{
@@ -45,7 +45,7 @@ public class Jar : MonoBehaviour
 		// Throws if no listener is subscribed, because the event is invoked without a null check.
 		evWaterJarCollected(this);
 		if(eJarSize.Vitality == size)
-			evVitalityJarCOllected(this);
+			evVitalityJarCollected(this);
 
 		// EmptyJar(true) also sets value to 0.
 		value = 0;

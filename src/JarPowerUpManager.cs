@@ -29,15 +29,15 @@ public class JarPowerUpManager : MonoBehaviour
 
 	void OnEnable()
 	{
-		Jar.evVitalityJarCOllected += HandleevVitalityJarCOllected;
+		Jar.evVitalityJarCollected += HandleevVitalityJarCollected;
 	}
 	
 	void OnDisable()
 	{
-		Jar.evVitalityJarCOllected -= HandleevVitalityJarCOllected;
+		Jar.evVitalityJarCollected -= HandleevVitalityJarCollected;
 	}
 	
-	void HandleevVitalityJarCOllected (Jar jar)
+	void HandleevVitalityJarCollected (Jar jar)
 	{
 		vitality.ActivateJarPowerUp();
 	}

@@ -47,7 +47,7 @@ public class TutorialManager:MonoBehaviour
 	[SerializeField] int collisionTimes = 5;
 	int startCollisionTimes;
 
-	bool onSLowMo = false;
+	bool onSlowMo = false;
 
 	[System.Serializable]
 	public class SpawnPoints
@@ -630,15 +630,15 @@ public class TutorialManager:MonoBehaviour
 
 	IEnumerator SlowMo(float duration)
 	{
-		if(onSLowMo)
+		if(onSlowMo)
 			yield break;
 		
-		onSLowMo = true;
+		onSlowMo = true;
 		// The WaitForSeconds below runs in scaled time, so at 0.5 a wait of 1 second lasts 2 real
 		// seconds.
 		Time.timeScale = 0.5f;
 		yield return new WaitForSeconds(duration);
 		Time.timeScale = 1f;
-		onSLowMo = false;
+		onSlowMo = false;
 	}
 }
