@@ -4,10 +4,10 @@ using GoogleMobileAds.Api;
 public class AdsManager : MonoBehaviour {
 	
 	private BannerView bannerView;
-	private AdRequest request;
+	private AdRequest bannerRequest;
 	private string bannerID = "YOUR_BANNER_AD_UNIT_ID";
 	
-	private AdRequest request2;
+	private AdRequest interstitialRequest;
 	private InterstitialAd interstitial;
 	private string interstitialID = "YOUR_INTERSTITIAL_AD_UNIT_ID";
 	
@@ -42,16 +42,16 @@ public class AdsManager : MonoBehaviour {
 		AdSize adSize = new AdSize(AdSize.Banner.Width, AdSize.Banner.Height);
 		bannerView = new BannerView(bannerID , adSize, AdPosition.Bottom);
 		AdRequest.Builder b = new AdRequest.Builder();
-		request = b.Build();
-		bannerView.LoadAd(request);
+		bannerRequest = b.Build();
+		bannerView.LoadAd(bannerRequest);
 		// Loaded now but kept hidden until pause, game over or level complete.
 		bannerView.Hide();
 	}
 	
 	private void InitInterstitial() {
 		interstitial = new InterstitialAd(interstitialID);
-		request2 = new AdRequest.Builder().Build();
-		interstitial.LoadAd(request2);
+		interstitialRequest = new AdRequest.Builder().Build();
+		interstitial.LoadAd(interstitialRequest);
 	}
 	
 	void OnDisable() {

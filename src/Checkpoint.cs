@@ -264,11 +264,11 @@ public class Checkpoint : MonoBehaviour {
 		Vector3 origPlayerPos = Player.Instance.transform.position;
 
 
-		Vector3 pos2 = underline.transform.localPosition;
-		Vector3 origPos2 = pos2;
+		Vector3 underlinePos = underline.transform.localPosition;
+		Vector3 origUnderlinePos = underlinePos;
 
-		Vector3 pos3 = storyText.transform.localPosition;
-		Vector3 origPos3 = pos3;
+		Vector3 storyPos = storyText.transform.localPosition;
+		Vector3 origStoryPos = storyPos;
 
 		
 		while (Time.time - startTime < duration) {
@@ -295,11 +295,11 @@ public class Checkpoint : MonoBehaviour {
 			text.transform.localPosition = pos;
 
 
-			pos2.y = origPos2.y + origPlayerPos.y - Player.Instance.transform.position.y;
-			underline.transform.localPosition = pos2;
+			underlinePos.y = origUnderlinePos.y + origPlayerPos.y - Player.Instance.transform.position.y;
+			underline.transform.localPosition = underlinePos;
 
-			pos3.y = origPos3.y + origPlayerPos.y - Player.Instance.transform.position.y;
-			storyText.transform.localPosition = pos3;
+			storyPos.y = origStoryPos.y + origPlayerPos.y - Player.Instance.transform.position.y;
+			storyText.transform.localPosition = storyPos;
 			
 			yield return new WaitForEndOfFrame();
 		}

@@ -45,16 +45,16 @@ public class JarPoolManager : MonoBehaviour
 		SpawnJars();
 	}
 	
-	eJarSize RandomizeJars(List<eJarSize> jars) 
+	eJarSize RandomizeJars(List<eJarSize> sizes) 
 	{
-		return jars[UnityEngine.Random.Range(0,jars.Count)];
+		return sizes[UnityEngine.Random.Range(0,sizes.Count)];
 	}
 
 	void SpawnJars()
 	{
 		// Three jars per day; day 0 still gets one.
-		int jar = GameManager.Instance.dayCount * 3;
-		if(0 == jar) jar = 1;
+		int jarCount = GameManager.Instance.dayCount * 3;
+		if(0 == jarCount) jarCount = 1;
 
 		List<eJarSize> jarSizes = new List<eJarSize>();
 		jarSizes.Add(eJarSize.Small);
@@ -77,7 +77,7 @@ public class JarPoolManager : MonoBehaviour
 			jarSizes.Add(eJarSize.Vitality);
 		}
 
-		for(int i = 0; i < jar; i++)
+		for(int i = 0; i < jarCount; i++)
 		{
 			eJarSize jarSize = RandomizeJars(jarSizes);
 			
@@ -99,14 +99,14 @@ public class JarPoolManager : MonoBehaviour
 				break;
 			}
 		}
-		GameManager.Instance.remainingJars = jar;
+		GameManager.Instance.remainingJars = jarCount;
 	}
 	
-	void PositionJar(int index, float val1, float val2, eJarSize size)
+	void PositionJar(int index, float spacing, float offset, eJarSize size)
 	{
 		// Jars alternate sides: even indices left, odd right.
 		float sign = (index%2 == 0) ? -1 : 1;
-		Vector3 pos = new Vector3((index * val1+val2) * sign, 100,0.2f);
+		Vector3 pos = new Vector3((index * spacing+offset) * sign, 100,0.2f);
 		
 		if(pos.x >=0)
 		{

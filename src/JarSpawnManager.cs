@@ -39,13 +39,13 @@ public class JarSpawnManager : MonoBehaviour
 		GameManager.Instance.remainingJars = totalJars;
 	}
 	
-	void setJars(int jar,int jarDistX, int jarDistY, GameObject jarPrefab)
+	void setJars(int index,int spacing, int offset, GameObject jarPrefab)
 	{
-		float sign = (jar%2 == 0) ? -1 : 1;
+		float sign = (index%2 == 0) ? -1 : 1;
 		// Same alternating layout as the pool version, without the 10-unit offset.
-		Vector3 pos = new Vector3((jar * jarDistX+jarDistY) * sign, 10,0f);
+		Vector3 pos = new Vector3((index * spacing+offset) * sign, 10,0f);
 		pos.y = HillsGenerator.GetHeightAtPoint(pos);
-		GameObject jar1 = (GameObject)Instantiate(jarPrefab, pos, Quaternion.identity);
-		jar1.SetActive(true);
+		GameObject jar = (GameObject)Instantiate(jarPrefab, pos, Quaternion.identity);
+		jar.SetActive(true);
 	}
 }

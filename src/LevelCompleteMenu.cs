@@ -84,11 +84,11 @@ public class LevelCompleteMenu : MonoBehaviour
 		return start + unit;
 	}
 	
-	int GetSumOfDigits(float digit)
+	int GetSumOfDigits(float number)
 	{
 		// Adds each digit of the two-decimal text, e.g. 12.34 gives 10; a minus sign would count
 		// as a digit.
-		string str = digit.ToString("0.00");
+		string str = number.ToString("0.00");
 		int sum = 0;
 		for(int i = 0; i < str.Length;i++)
 		{

@@ -594,9 +594,9 @@ public class MainMenuManager : MonoBehaviour
 		
 		startTime = Time.time;
 		
-		Vector3 pos1 = new Vector3(16.1f, -9f, 0.75f);
+		Vector3 creditsStartPos = new Vector3(16.1f, -9f, 0.75f);
 
-		finalPos = pos1;
+		finalPos = creditsStartPos;
 		
 		duration = 50f;
 		
@@ -605,7 +605,7 @@ public class MainMenuManager : MonoBehaviour
 			float ease = Easing.Linear(Time.time - startTime, 0f, 1f, duration);
 			
 			// Scrolls 35 units over 50 s, 0.7 units per second, using linear easing.
-			finalPos.y = pos1.y + (35f) * ease;
+			finalPos.y = creditsStartPos.y + (35f) * ease;
 			
 			credits.transform.localPosition = finalPos;
 		
@@ -664,15 +664,15 @@ public class MainMenuManager : MonoBehaviour
 			float x = 3.0f * Mathf.Cos(angle);
 			float y = 3.0f * Mathf.Sin(angle);
 			
-			Transform temp = powerups.GetChild(i);
+			Transform child = powerups.GetChild(i);
 			
-			temp.localPosition = new Vector3(x, y, 0f);
+			child.localPosition = new Vector3(x, y, 0f);
 			
 			// Unlock state is looked up by each child's GameObject name, so the first seven
 			// children must carry the power-up names.
-			if(!PowerUpManager.IsUnlocked(temp.gameObject.name))
+			if(!PowerUpManager.IsUnlocked(child.gameObject.name))
 			{
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 			}
 		}
 		

@@ -620,11 +620,11 @@ public class TutorialManager:MonoBehaviour
 		}
 		else if(task == eTutorialTask.CollectAllJars)
 		{
-			int f = GameManager.Instance.remainingJars;
+			int remaining = GameManager.Instance.remainingJars;
 			
 			// remainingJars is read after the jar event, so it is taken to already count the
 			// collected jar.
-			StartCoroutine(DynamicTextRoutine(textDynamic, (f==1)?"Last Jar!":GameManager.Instance.remainingJars + " Jars Left!"));	
+			StartCoroutine(DynamicTextRoutine(textDynamic, (remaining==1)?"Last Jar!":remaining + " Jars Left!"));	
 		}
 	}
 
