@@ -38,7 +38,7 @@ public class GameOverMenu : MonoBehaviour
         scoreValue = GameManager.Instance.GetCurrentScore();
         scoreDirection = GameManager.Instance.GetScoreDirection();
 
-        score.text = (string)((scoreDirection == PlayerDirection.Left) ? "West" : "East") + " 0.00 m";
+        score.text = ((scoreDirection == PlayerDirection.Left) ? "West" : "East") + " 0.00 m";
 
         ScoreManager.SaveScore(scoreDirection, scoreValue);
         // A distance equal to the high score still counts as a record and is reported.
@@ -69,7 +69,7 @@ public class GameOverMenu : MonoBehaviour
         float counter = scoreValue;
         // Above 30 the wait per step is 3 s ÷ count, e.g. 3 / 1234 ≈ 0.0024 s; smaller scores step
         // every 0.2 s.
-        float tick = (counter > 30) ? (float)(maxSeconds / counter) : scoreTickTime;
+        float tick = (counter > 30) ? maxSeconds / counter : scoreTickTime;
         int i = 1;
         while (i <= scoreValue)
         {

@@ -131,7 +131,6 @@ public class ItemFinder : MonoBehaviour
 		
 		text.gameObject.SetActive(true);
 		gridLine.SetActive(true);
-		int oldDist = dist;
 		
 		while( Time.time - startTime < duration)
 		{
@@ -139,7 +138,6 @@ public class ItemFinder : MonoBehaviour
 			float ease = Easing.ExpoEaseOut(Time.time - startTime, 0f, 1f, duration);
 			pos.x = eyeball.transform.localPosition.x*10;
 			distanceText.transform.localPosition = pos;
-			oldDist = dist;
 			dist = (int)Mathf.Abs(collectible.GetActiveObjectX() - Player.Instance.transform.position.x);
 			col.a = 1-ease;
 			// Beyond 100 the distance number is dropped and only the direction shows, in badColor.

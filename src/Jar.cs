@@ -127,8 +127,7 @@ public class Jar : MonoBehaviour
 		// counts as locked.
 		string str = Enum.GetName(typeof(eJarSize), size) + " Jar";
 		
-		bool ret = (PlayerPrefs.GetString(str,"Locked") == "Unlocked");
-		return ret;
+		return (PlayerPrefs.GetString(str,"Locked") == "Unlocked");
 	}
 	
 	public static void Unlock(eJarSize size)

@@ -115,7 +115,6 @@ public class LevelCompleteMenu : MonoBehaviour
 			yield return new WaitForSeconds(tick);
 		}
 		yield return new WaitForSeconds(0.5f);
-		counter = bonusScoreValue;
 		int sum = GetSumOfDigits(bonusScoreValue);
 		
 		// Life is drained in sum slices while the bonus counts; a zero sum divides by zero.
@@ -128,7 +127,6 @@ public class LevelCompleteMenu : MonoBehaviour
 		}
 		
 		yield return new WaitForSeconds(0.5f);
-		float delta = bonusScoreValue;
 		
 		for(int i = 1; i <= bonusScoreValue; i = TickByDigitsPlace(i,(int)bonusScoreValue))
 		{

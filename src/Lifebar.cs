@@ -143,9 +143,6 @@ public class Lifebar : MonoBehaviour
 			eyes.gameObject.SetActive(false);
 		}
 		
-		float startTime = Time.time;
-		float duration = 3f;
-		
 		glow.color = shadowValue * Color.white;
 		yield return new WaitForEndOfFrame();
 	}

@@ -104,7 +104,7 @@ public class LoadingScreenManager : MonoBehaviour
 			pos = letters[i].localPosition;
 			// A one-second wave of height 0.1; letter i lags by i/5 s, so letter 5 is a full cycle
 			// behind letter 0 and moves with it.
-			pos.y = 0.1f * Mathf.Sin((2f * Mathf.PI) * (Time.time + (float)i / 5f));
+			pos.y = 0.1f * Mathf.Sin((2f * Mathf.PI) * (Time.time + i / 5f));
 			letters[i].localPosition = pos;
 		}
 	}

@@ -83,7 +83,6 @@ public class RewardsManager : MonoBehaviour
 			rewardName.text = r.name + " Unlocked!";
 			rewardDescription.text = r.description;
 			
-			Vector3 pos = rewardSprite.transform.localPosition;
 			// yOffset is given in hundredths; an offset of 1.6 puts the sprite at y = 0.
 			rewardSprite.transform.localPosition = new Vector3(0, 0.016f - r.yOffset / 100, -2f);
 			float startTime = Time.time;

@@ -57,25 +57,21 @@ public class TouchInput : MonoBehaviour
 
 	public static bool TouchBegan()
 	{
-        bool touch = false;
 		// Presses that land on a GUI element are ignored, so button taps don't also count as game
 		// input.
 		if(GUIButton._guiElementClicked)
 		{
 			return false;
 		}
-		touch = Input.GetMouseButtonDown(0);
-		return touch;		
+		return Input.GetMouseButtonDown(0);
 	}
 	public static bool TouchEnded()
 	{
-        bool touch = false;
 		if(GUIButton._guiElementClicked)
 		{
 			return false;
 		}
-		touch = Input.GetMouseButtonUp(0);
-		return touch;		
+		return Input.GetMouseButtonUp(0);
 	}
 	
 

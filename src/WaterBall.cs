@@ -88,7 +88,6 @@ public class WaterBall : MonoBehaviour
 			// the ball ends at the counter.
 			pos.x = ease * destination.x + (1-ease) * pos.x;
 			pos.y = ease * destination.y + (1-ease) * pos.y;
-			float ease2 = Easing.ExpoEaseOut((Time.time - startTime), 0, 1, duration);
 			pos.z = -3;
 			// Lerp speed grows from 1x to 11x deltaTime, so late in the flight the ball catches up
 			// quickly.
