@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 public class LoadingScreenManager : MonoBehaviour
 {
-	AsyncOperation done;
+	AsyncOperation loadOperation;
 	float progress;
 	bool finished;
 	
@@ -52,8 +52,8 @@ public class LoadingScreenManager : MonoBehaviour
 	{
 		GUIElementFixer.FixCameraSize(6f);
 		
-		// load runs up to its first yield inside this call, so done is assigned before the first
-		// Update reads it.
+		// load runs up to its first yield inside this call, so loadOperation is assigned before the
+		// first Update reads it.
 		StartCoroutine(load());
 		
 		loadJar.SetFloat("_Fill", 0f);
@@ -71,30 +71,30 @@ public class LoadingScreenManager : MonoBehaviour
 	{
 		if(GameObject.Find("GameManager") == null)
 		{
-			done = Application.LoadLevelAsync("GameScene");
+			loadOperation = Application.LoadLevelAsync("GameScene");
 		}
 		else
 		{
-			done = Application.LoadLevelAsync(GameManager.Instance.NextLevel);
+			loadOperation = Application.LoadLevelAsync(GameManager.Instance.NextLevel);
 		}
 		
 		// With activation held back, progress stops at 0.9 until allowSceneActivation is set,
 		// which is why Update tests against 0.9 and not 1.
 		if(Application.HasProLicense())
-			done.allowSceneActivation = false;
+			loadOperation.allowSceneActivation = false;
 		
-		yield return done;
+		yield return loadOperation;
 	}
 	
 	void Update()
 	{
 		// Each frame closes deltaTime * 5 of the remaining gap; at 60 fps that is about 8%, so the
 		// fill trails the real progress smoothly.
-		jarVal = Mathf.Lerp(jarVal, done.progress, Time.deltaTime * 5f);
+		jarVal = Mathf.Lerp(jarVal, loadOperation.progress, Time.deltaTime * 5f);
 		
 		loadJar.SetFloat("_Fill", jarVal);
 		
-		if(done.progress >= 0.9f && !finished && jarVal >= 0.89f && Time.time - loadingStartTime > minimumLoadTime)
+		if(loadOperation.progress >= 0.9f && !finished && jarVal >= 0.89f && Time.time - loadingStartTime > minimumLoadTime)
 		{
 			StartCoroutine("StartActivation");
 		}
@@ -140,6 +140,6 @@ public class LoadingScreenManager : MonoBehaviour
 	
 		// Set only after the alpha is forced to 1, so the new scene appears behind a fully covered
 		// screen.
-		done.allowSceneActivation = true;
+		loadOperation.allowSceneActivation = true;
 	}
 }
